@@ -30,7 +30,7 @@ public class EnemySpawner : MonoBehaviour
         {
             GameObject boss = Instantiate(bossPrefab, ObjectSpawner.grid.GetRandomPosition(around, true), Quaternion.identity, transform);
             // Below Hard difficulty a boss level spawns only the boss.
-            if (DataManager.Instance.PlayerOptions.difficulty < Difficulty.Hard)
+            if (DataManager.Instance.PlayerOptions.difficulty < Difficulty.hard)
                 return;
         }
         

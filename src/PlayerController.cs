@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour
     void FixedUpdate()
     {
         float maxMana = dataManager.PlayerData.mana;
-        if (dataManager.PlayerOptions.difficulty == Difficulty.frozen) mana = maxMana;
+        if (dataManager.PlayerOptions.difficulty == Difficulty.peaceful) mana = maxMana;
         bool isGrounded = IsGrounded();
 
         bool isMoving = moveDirection.ReadValue<Vector2>().magnitude > 0;

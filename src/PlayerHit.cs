@@ -33,7 +33,7 @@ public class PlayerHit : MonoBehaviour
         else if (difficulty == Difficulty.easy) dealing *= 0.5f;
         // The scaled damage is still computed and logged when no damage is taken, so the log can
         // show a hit that did nothing.
-        health -= getDamage && difficulty != Difficulty.frozen ? dealing : 0;
+        health -= getDamage && difficulty != Difficulty.peaceful ? dealing : 0;
         Debug.Log("Player hit by " + source + " for " + dealing + " damage.");
         // GameOver runs on every hit that leaves health at or below zero, not only the first.
         if (health <= 0) GameOver();

@@ -1,0 +1,77 @@
+// Stand-in of the Unity engine: the host side. Unity has no names for these members; they are
+// the few that the example and the tests use to play the engine's part. Own code.
+using UnityEngine.InputSystem;
+
+namespace UnityEngine
+{
+    // ----- Host-only members: frames, input device, paths, play mode, contacts, reset -----
+    public static class Host
+    {
+        /// <summary>Steps the given number of frames; none once Application.Quit has ended the loop.</summary>
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames && !Engine.quit; i++) Engine.Step();
+        }
+
+        /// <summary>Steps frames until Application.Quit, at most maxFrames; returns the frames run.</summary>
+        public static int Run(int maxFrames)
+        {
+            int run = 0;
+            for (; run < maxFrames && !Engine.quit; run++) Engine.Step();
+            return run;
+        }
+
+        /// <summary>Presses a button: every enabled action of that name performs.</summary>
+        public static void Press(string action) => InputAction.Device(action, 1f);
+
+        /// <summary>Releases a button: every enabled action of that name is canceled.</summary>
+        public static void Release(string action) => InputAction.Device(action, 0f);
+
+        /// <summary>Sets a value (a Vector2 such as Movement or MousePosition) on every enabled action of that name.</summary>
+        public static void SetValue<T>(string action, T value) where T : struct => InputAction.Device(action, value);
+
+        public static string persistentDataPath
+        {
+            get => Application.persistentDataPath;
+            set => Application.persistentDataPath = value;
+        }
+
+        public static string dataPath
+        {
+            get => Application.dataPath;
+            set => Application.dataPath = value;
+        }
+
+        /// <summary>False puts the engine in edit mode: no messages are sent and isPlaying is false.</summary>
+        public static bool playing
+        {
+            get => Engine.playing;
+            set => Engine.playing = value;
+        }
+
+        /// <summary>A contact for OnCollisionEnter, as the physics would report it.</summary>
+        public static Collision Contact(Collider other, Vector3 point) => new(other, point);
+
+        /// <summary>Destroys every object, and resets time, input, scene and the frame loop.</summary>
+        public static void Reset()
+        {
+            bool wasPlaying = Engine.playing;
+            Engine.playing = true;
+            foreach (GameObject root in Engine.roots.ToArray()) Engine.DestroyNow(root);
+            Engine.playing = wasPlaying;
+            Engine.roots.Clear();
+            Engine.components.Clear();
+            Engine.coroutines.Clear();
+            Engine.invokes.Clear();
+            Engine.pendingDestroy.Clear();
+            Engine.pendingScene = null;
+            Engine.activeScene = "";
+            Engine.quit = false;
+            Engine.context = new Engine.FrameContext();
+            Time.time = 0;
+            Time.timeScale = 1;
+            InputAction.all.Clear();
+            AI.NavMesh.built = false;
+        }
+    }
+}

@@ -1,0 +1,151 @@
+// Stand-in of the Unity engine: meshes with real vertex normals, renderers and materials,
+// Texture2D with PNG encoding (through StbImageWriteSharp), Camera's screen-to-world projection,
+// ParticleSystem and an Animator without clips. Nothing is drawn. Own code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using StbImageWriteSharp;
+
+namespace UnityEngine
+{
+    public class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = Array.Empty<Vector3>();
+        public int[] triangles { get; set; } = Array.Empty<int>();
+        public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
+        public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
+
+        /// <summary>Each vertex normal is the area-weighted sum of the normals of its triangles.</summary>
+        public void RecalculateNormals()
+        {
+            var sums = new Vector3[vertices.Length];
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
+                Vector3 face = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
+                sums[a] += face;
+                sums[b] += face;
+                sums[c] += face;
+            }
+            for (int i = 0; i < sums.Length; i++) sums[i] = sums[i].normalized;
+            normals = sums;
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        [SerializeField] private Mesh mesh;
+        public Mesh sharedMesh { get => mesh; set => mesh = value; }
+    }
+
+    public class Material : Object
+    {
+        public Texture2D mainTexture { get; set; }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] private bool rendererEnabled = true;
+        [SerializeField] private Material material;
+
+        public bool enabled { get => rendererEnabled; set => rendererEnabled = value; }
+        public Material sharedMaterial { get => material; set => material = value; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public enum FilterMode { Point, Bilinear, Trilinear }
+
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture2D : Object
+    {
+        private readonly Color[] pixels;
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new Color[width * height];
+        }
+
+        public int width { get; }
+        public int height { get; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+
+        /// <summary>Rows from the bottom: index y * width + x.</summary>
+        public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, pixels.Length);
+
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
+
+        /// <summary>Would upload the pixels to the graphics card; there is none, so nothing moves.</summary>
+        public void Apply() { }
+
+        /// <summary>A real PNG, top row first, 8-bit RGBA.</summary>
+        public byte[] EncodeToPNG()
+        {
+            var data = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = pixels[y * width + x];
+                    int at = ((height - 1 - y) * width + x) * 4;
+                    data[at] = ToByte(c.r);
+                    data[at + 1] = ToByte(c.g);
+                    data[at + 2] = ToByte(c.b);
+                    data[at + 3] = ToByte(c.a);
+                }
+            }
+            using var stream = new MemoryStream();
+            new ImageWriter().WritePng(data, width, height, ColorComponents.RedGreenBlueAlpha, stream);
+            return stream.ToArray();
+        }
+
+        private static byte ToByte(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255);
+    }
+
+    public class Camera : Behaviour
+    {
+        [SerializeField] private float near = 0.3f;
+        [SerializeField] private float fieldOfView = 60;
+
+        public float nearClipPlane { get => near; set => near = value; }
+        public int pixelWidth => 1920;
+        public int pixelHeight => 1080;
+
+        /// <summary>Perspective projection from this camera's transform: x and y in pixels, z the distance ahead.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float halfHeight = position.z * MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float halfWidth = halfHeight * pixelWidth / pixelHeight;
+            float nx = position.x / pixelWidth * 2 - 1;
+            float ny = position.y / pixelHeight * 2 - 1;
+            Quaternion r = transform.rotation;
+            return transform.position + r * Vector3.forward * position.z
+                + r * Vector3.right * (nx * halfWidth) + r * Vector3.up * (ny * halfHeight);
+        }
+    }
+
+    public class ParticleSystem : Component { }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string state;
+        internal AnimatorStateInfo(string state) => this.state = state;
+        public bool IsName(string name) => name == state;
+    }
+
+    /// <summary>No clips: every layer stays in "Default"; animation events come from the host.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, float> floats = new();
+        private readonly HashSet<string> triggers = new();
+
+        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new("Default");
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The tests share one engine world, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts a scene as the example builds it, in a fresh world with its own data folder.</summary>
+public static class World
+{
+    public static string Start(string scene, Action<string> prepareData = null)
+    {
+        Host.Reset();
+        string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Host.persistentDataPath = folder;
+        prepareData?.Invoke(folder);
+        Scenes.Register();
+        SceneManager.LoadScene(scene);
+        Host.Step(2);
+        return folder;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
+
+    /// <summary>Reads a serialized or private field, as the inspector would show it.</summary>
+    public static T Field<T>(object target, string name)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+}
