@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Engine = UnityEngine.Object;
 
 // The start: plays the engine's part. Data files go to the folder given as the first argument,
 // or to ./save.
@@ -14,8 +16,25 @@ Scenes.Register();
 SceneManager.LoadScene("Menu");
 Host.Step(3);
 var notice = (GameObject)typeof(NoticePanel).GetField("noticePanel", BindingFlags.Instance | BindingFlags.NonPublic)
-    .GetValue(UnityEngine.Object.FindAnyObjectByType<NoticePanel>());
+    .GetValue(Engine.FindAnyObjectByType<NoticePanel>());
 Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name + ", notice shown: " + notice.activeSelf);
 
-UnityEngine.Object.FindAnyObjectByType<MainMenu>().QuitGame();
+// Play, then walk into the cave: the physics would report the player's contact with its trigger.
+Engine.FindAnyObjectByType<MainMenu>().GoLobby();
+Host.Step(3);
+Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+Engine.FindAnyObjectByType<Cave>().gameObject.SendMessage("OnTriggerEnter", Engine.FindAnyObjectByType<PlayerController>().GetComponent<Collider>());
+Host.Step(5);
+
+Transform objects = Engine.FindAnyObjectByType<ObjectSpawner>().transform;
+int cannons = Enumerable.Range(0, objects.childCount).Count(i => objects.GetChild(i).GetComponent<Cannon>() != null);
+Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name + ", level " + LevelManager.CurrentLevel
+    + ": " + objects.childCount + " objects placed, " + cannons + " of them cannons, "
+    + Engine.FindAnyObjectByType<EnemySpawner>().transform.childCount + " enemies; player at "
+    + Engine.FindAnyObjectByType<PlayerController>().transform.position + ", entry portal at " + ObjectSpawner.entryPortalPosition);
+
+// Pause, then quit from the pause menu.
+Host.Press("Pause");
+Host.Release("Pause");
+Engine.FindAnyObjectByType<LevelMenu>().QuitGame();
 Console.WriteLine("Quit; saved: " + string.Join(", ", Array.ConvertAll(Directory.GetFiles(Host.persistentDataPath), Path.GetFileName)));

@@ -145,7 +145,7 @@ namespace UnityEngine
         }
 
         private static bool IsSerialized(FieldInfo f)
-            => !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+            => !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
                && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         private static void CopyFields(object from, object to, Type stopAt, Dictionary<Object, Object> map)
