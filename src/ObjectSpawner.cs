@@ -269,17 +269,17 @@ public class ObjectSpawner : MonoBehaviour
                 throw new System.Exception("Something went wrong when getting position from grid.");
 
             int top = 0;
-            for (int x = 0; x < Nodes.GetLength(0) - space; x++)
+            for (int x = 0; x < Nodes.GetLength(1) - space; x++)
             {
-                for (int y = 0; y < Nodes.GetLength(1); y++)
+                for (int y = 0; y < Nodes.GetLength(0); y++)
                 {
                     top += Nodes[y, x];
                 }
             }
             int bottom = 0;
-            for (int x = space; x < Nodes.GetLength(0); x++)
+            for (int x = space; x < Nodes.GetLength(1); x++)
             {
-                for (int y = 0; y < Nodes.GetLength(1); y++)
+                for (int y = 0; y < Nodes.GetLength(0); y++)
                 {
                     bottom += Nodes[y, x];
                 }
@@ -287,9 +287,9 @@ public class ObjectSpawner : MonoBehaviour
             int r0 = Utils.RandomInt(0, top);
             int r1 = Utils.RandomInt(0, bottom);
             int current = 0;
-            for (int x = 0; x < Nodes.GetLength(0) - space; x++)
+            for (int x = 0; x < Nodes.GetLength(1) - space; x++)
             {
-                for (int y = 0; y < Nodes.GetLength(1); y++)
+                for (int y = 0; y < Nodes.GetLength(0); y++)
                 {
                     if (Nodes[y, x] == 0) continue;
                     if (Nodes[y, x + space] == 0) continue;

@@ -1,10 +1,13 @@
 // Stand-in of the Unity engine: the host side. Unity has no names for these members; they are
 // the few that the example and the tests use to play the engine's part. Own code.
+using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine.InputSystem;
 
 namespace UnityEngine
 {
-    // ----- Host-only members: frames, input device, paths, play mode, contacts, reset -----
+    // ----- Host-only members: frames, input device, paths, play mode, contacts, inspector, reset -----
     public static class Host
     {
         /// <summary>Steps the given number of frames; none once Application.Quit has ended the loop.</summary>
@@ -52,13 +55,34 @@ namespace UnityEngine
         /// <summary>A contact for OnCollisionEnter, as the physics would report it.</summary>
         public static Collision Contact(Collider other, Vector3 point) => new(other, point);
 
+        /// <summary>
+        /// Draws the target's custom inspector once, as the editor would after the user changed one
+        /// of its fields (changed) or clicked the button with the text clicked.
+        /// </summary>
+        public static void Inspect(Object target, bool changed = false, string clicked = null)
+        {
+            Type editorType = target.GetType().Assembly.GetTypes()
+                .First(t => t.GetCustomAttribute<UnityEditor.CustomEditor>()?.inspected == target.GetType());
+            var editor = (UnityEditor.Editor)Activator.CreateInstance(editorType);
+            editor.target = target;
+            UnityEditor.Editor.changed = changed;
+            GUILayout.clicked = clicked;
+            try
+            {
+                editor.OnInspectorGUI();
+            }
+            finally
+            {
+                UnityEditor.Editor.changed = false;
+                GUILayout.clicked = null;
+            }
+        }
+
         /// <summary>Destroys every object, and resets time, input, scene and the frame loop.</summary>
         public static void Reset()
         {
-            bool wasPlaying = Engine.playing;
             Engine.playing = true;
             foreach (GameObject root in Engine.roots.ToArray()) Engine.DestroyNow(root);
-            Engine.playing = wasPlaying;
             Engine.roots.Clear();
             Engine.components.Clear();
             Engine.coroutines.Clear();

@@ -41,4 +41,25 @@ public class LevelGenerationTests
         World.Start("Level");
         Assert.Equal(first, MapMesh().vertices);
     }
+
+    [Fact]
+    public void AMapWiderThanHighGeneratesWithEverythingInsideIt()
+    {
+        World.Start("Level");
+        MapGenerator map = World.Find<MapGenerator>();
+        World.Set(map, "width", 120);
+        map.Generate();
+        Host.Step(2);
+
+        Transform objects = World.Find<ObjectSpawner>().transform;
+        Assert.Equal(5, Count<AcidGenerator>(objects));
+        for (int i = 0; i < objects.childCount; i++)
+        {
+            Vector3 p = objects.GetChild(i).position;
+            Assert.InRange(p.x, -60, 60);
+            Assert.InRange(p.z, -50, 50);
+        }
+        GameObject floor = GameObject.FindGameObjectsWithTag("MeshDisplay").Single(go => go.GetComponent<BoxCollider>() != null);
+        Assert.Equal(new Vector3(12, 1, 10), floor.transform.localScale);
+    }
 }

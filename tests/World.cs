@@ -11,9 +11,10 @@ using Xunit;
 /// <summary>Starts a scene as the example builds it, in a fresh world with its own data folder.</summary>
 public static class World
 {
-    public static string Start(string scene, Action<string> prepareData = null)
+    public static string Start(string scene, Action<string> prepareData = null, bool playing = true)
     {
         Host.Reset();
+        Host.playing = playing;
         string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Host.persistentDataPath = folder;
@@ -27,12 +28,17 @@ public static class World
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
 
     /// <summary>Reads a serialized or private field, as the inspector would show it.</summary>
-    public static T Field<T>(object target, string name)
+    public static T Field<T>(object target, string name) => (T)FieldInfo(target, name).GetValue(target);
+
+    /// <summary>Sets a serialized or private field, as the inspector would.</summary>
+    public static void Set(object target, string name, object value) => FieldInfo(target, name).SetValue(target, value);
+
+    private static FieldInfo FieldInfo(object target, string name)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
+            if (f != null) return f;
         }
         throw new MissingFieldException(target.GetType().Name, name);
     }
