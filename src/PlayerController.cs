@@ -167,8 +167,9 @@ public class PlayerController : MonoBehaviour
                 applyJump--;
             }
         }
-        // Counts down every step, including past zero; only a value above 0 arms a jump.
+        // Both count down every step, including past zero; only a value above 0 arms a jump.
         jumpBuffer--;
+        coyote--;
 
         if (!FlipManager.flipped || isGrounded)
         {

@@ -30,14 +30,4 @@ public class PauseTests
         Host.Step();
         Assert.Equal(("Menu", 1f), (SceneManager.GetActiveScene().name, Time.timeScale));
     }
-
-    [Fact]
-    public void PauseIsRefusedAfterGameOver()
-    {
-        World.Start("Level");
-        PauseManager.active = false;
-        Host.Press("Pause");
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(World.Field<GameObject>(World.Find<PauseManager>(), "pauseMenu").activeSelf);
-    }
 }

@@ -27,6 +27,19 @@ public static class World
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
 
+    public static PlayerController Player() => Find<PlayerController>();
+
+    /// <summary>Sends a trigger contact between two objects' colliders, as the physics would report it.</summary>
+    public static void Touch(Component target, UnityEngine.Object other, string message = "OnTriggerEnter")
+        => target.gameObject.SendMessage(message, (other as GameObject ?? ((Component)other).gameObject).GetComponent<Collider>());
+
+    /// <summary>Walks the player into the level's exit portal.</summary>
+    public static void EnterExitPortal()
+    {
+        Touch(Find<ExitPortal>(), Player());
+        Host.Step(2);
+    }
+
     /// <summary>Reads a serialized or private field, as the inspector would show it.</summary>
     public static T Field<T>(object target, string name) => (T)FieldInfo(target, name).GetValue(target);
 
