@@ -93,10 +93,17 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) Activate(child.gameObject);
         }
 
+        /// <summary>OnDisable for the enabled scripts; coroutines and Invokes of all of them stop.</summary>
         internal static void Deactivate(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-                if (c is Behaviour b && b.awoken && b.enabled) Disable(b);
+            {
+                if (c is not Behaviour b) continue;
+                if (b.awoken && b.enabled) Disable(b);
+                foreach (Coroutine co in coroutines)
+                    if (ReferenceEquals(co.owner, b)) co.done = true;
+                invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
+            }
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelf) Deactivate(child.gameObject);
         }
@@ -104,9 +111,6 @@ namespace UnityEngine
         internal static void Disable(Behaviour b)
         {
             if (playing) Call(b, "OnDisable");
-            foreach (Coroutine c in coroutines)
-                if (c.owner == b) c.done = true;
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
         }
 
         internal static void DestroyNow(Object obj)
@@ -122,6 +126,8 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is Behaviour b && b.awoken && b.isActiveAndEnabled) Disable(b);
+                coroutines.RemoveAll(co => ReferenceEquals(co.owner, c));
+                invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
                 if (c is Behaviour awake && awake.awoken && playing) Call(awake, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
@@ -141,6 +147,7 @@ namespace UnityEngine
                 c.destroyed = true;
                 components.Remove(c);
                 coroutines.RemoveAll(co => ReferenceEquals(co.owner, c));
+                invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
             }
             foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
             go.destroyed = true;
@@ -185,7 +192,7 @@ namespace UnityEngine
                 foreach (Invocation i in invokes.Where(i => Time.time >= i.due).ToArray())
                 {
                     invokes.Remove(i);
-                    if (i.owner != null && i.owner.isActiveAndEnabled) Call(i.owner, i.method);
+                    if (i.owner != null && i.owner.gameObject.activeInHierarchy) Call(i.owner, i.method);
                 }
                 FrameContext current = context;
                 int count = current.posted.Count;
