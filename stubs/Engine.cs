@@ -100,9 +100,7 @@ namespace UnityEngine
             {
                 if (c is not Behaviour b) continue;
                 if (b.awoken && b.enabled) Disable(b);
-                foreach (Coroutine co in coroutines)
-                    if (ReferenceEquals(co.owner, b)) co.done = true;
-                invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
+                Stop(b);
             }
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelf) Deactivate(child.gameObject);
@@ -113,6 +111,14 @@ namespace UnityEngine
             if (playing) Call(b, "OnDisable");
         }
 
+        /// <summary>Ends the coroutines and pending Invokes of a script.</summary>
+        private static void Stop(Component c)
+        {
+            foreach (Coroutine co in coroutines)
+                if (ReferenceEquals(co.owner, c)) co.done = true;
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
+        }
+
         internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed) return;
@@ -120,14 +126,13 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) Deactivate(go);
                 DestroyTree(go);
-                go.transform.Attach(null);
+                go.transform.parentTransform?.children.Remove(go.transform);
                 roots.Remove(go);
             }
             else if (obj is Component c)
             {
                 if (c is Behaviour b && b.awoken && b.isActiveAndEnabled) Disable(b);
-                coroutines.RemoveAll(co => ReferenceEquals(co.owner, c));
-                invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
+                Stop(c);
                 if (c is Behaviour awake && awake.awoken && playing) Call(awake, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
@@ -146,8 +151,7 @@ namespace UnityEngine
                 if (c is Behaviour b && b.awoken && playing) Call(b, "OnDestroy");
                 c.destroyed = true;
                 components.Remove(c);
-                coroutines.RemoveAll(co => ReferenceEquals(co.owner, c));
-                invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
+                Stop(c);
             }
             foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
             go.destroyed = true;

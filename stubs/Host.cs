@@ -11,10 +11,7 @@ namespace UnityEngine
     public static class Host
     {
         /// <summary>Steps the given number of frames; none once Application.Quit has ended the loop.</summary>
-        public static void Step(int frames = 1)
-        {
-            for (int i = 0; i < frames && !Engine.quit; i++) Engine.Step();
-        }
+        public static void Step(int frames = 1) => Run(frames);
 
         /// <summary>Steps frames until Application.Quit, at most maxFrames; returns the frames run.</summary>
         public static int Run(int maxFrames)

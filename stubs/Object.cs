@@ -72,8 +72,8 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 if (go is T asT) return asT;
-                foreach (Component c in go.components)
-                    if (c is T found && !c.destroyed) return found;
+                T found = go.GetComponent<T>();
+                if (found != null) return found;
             }
             return null;
         }

@@ -83,16 +83,17 @@ namespace UnityEngine
         internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
         {
             hit = default;
-            Vector3 o = transform.InverseTransformPoint(ray.origin) - boxCenter;
-            Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - transform.InverseTransformPoint(ray.origin);
+            Vector3 localOrigin = transform.InverseTransformPoint(ray.origin);
+            Vector3 o = localOrigin - boxCenter;
+            Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - localOrigin;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             int axis = -1;
             for (int i = 0; i < 3; i++)
             {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float half = (i == 0 ? boxSize.x : i == 1 ? boxSize.y : boxSize.z) / 2;
-                if (Abs(di) < 1e-9f)
+                float oi = Along(o, i);
+                float di = Along(d, i);
+                float half = Along(boxSize, i) / 2;
+                if (Mathf.Abs(di) < 1e-9f)
                 {
                     if (oi < -half || oi > half) return false;
                     continue;
@@ -110,7 +111,7 @@ namespace UnityEngine
             // A ray that starts inside the box does not hit it, as in Unity.
             if (axis < 0 || near < 0 || near > maxDistance) return false;
             Vector3 local = Vector3.zero;
-            float sign = (axis == 0 ? d.x : axis == 1 ? d.y : d.z) > 0 ? -1 : 1;
+            float sign = Along(d, axis) > 0 ? -1 : 1;
             if (axis == 0) local.x = sign / transform.localScale.x;
             else if (axis == 1) local.y = sign / transform.localScale.y;
             else local.z = sign / transform.localScale.z;
@@ -124,7 +125,7 @@ namespace UnityEngine
             return true;
         }
 
-        private static float Abs(float f) => f < 0 ? -f : f;
+        private static float Along(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
     }
 
     public class MeshCollider : Collider
@@ -210,7 +211,7 @@ namespace UnityEngine
             hitInfo = default;
             bool found = false;
             float best = maxDistance;
-            foreach (Collider c in Engine.components.OfType<Collider>().ToArray())
+            foreach (Collider c in Engine.components.OfType<Collider>())
             {
                 if (!c.enabled || c.destroyed || !c.gameObject.activeInHierarchy) continue;
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
@@ -226,7 +227,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Engine.components.OfType<Rigidbody>().ToArray())
+            foreach (Rigidbody rb in Engine.components.OfType<Rigidbody>())
                 if (!rb.destroyed && rb.gameObject.activeInHierarchy) rb.Integrate(dt);
         }
     }
