@@ -129,14 +129,6 @@ public static partial class Scenes
         return new[] { loader, levelManager, canvas, managers, cameras, player, navMesh, objects, enemies, map };
     }
 
-    private static GameObject Root(string name, string tag, string layer = "Default")
-    {
-        GameObject go = Root(name);
-        go.tag = tag;
-        go.layer = LayerMask.NameToLayer(layer);
-        return go;
-    }
-
     /// <summary>A prefab: kept under the never-activated Prefabs root.</summary>
     private static GameObject Prefab(GameObject prefabs, string name, string tag = "Untagged", string layer = "Default", bool box = true, bool body = false)
     {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Engine = UnityEngine.Object;
@@ -15,8 +14,8 @@ Console.WriteLine("Data folder: " + Host.persistentDataPath);
 Scenes.Register();
 SceneManager.LoadScene("Menu");
 Host.Step(3);
-var notice = (GameObject)typeof(NoticePanel).GetField("noticePanel", BindingFlags.Instance | BindingFlags.NonPublic)
-    .GetValue(Engine.FindAnyObjectByType<NoticePanel>());
+NoticePanel noticePanel = Engine.FindAnyObjectByType<NoticePanel>();
+var notice = (GameObject)Scenes.SerializedField(noticePanel, "noticePanel").GetValue(noticePanel);
 Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name + ", notice shown: " + notice.activeSelf);
 
 // Play, then walk into the cave: the physics would report the player's contact with its trigger.

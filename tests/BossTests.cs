@@ -28,8 +28,7 @@ public class BossTests
         }
         Assert.Equal(knight.attack2.attackDamage, World.Find<Explosion>().damage);
 
-        var shot = Object.Instantiate(World.Field<GameObject>(World.Find<PlayerAttack>(), "projectile")).GetComponent<Projectile>();
-        shot.damage = 800;
+        Projectile shot = World.Shot(800);
         World.Touch(knight, shot);
         Assert.True(FlipManager.flipped);
         Assert.False(knight.gameObject.activeSelf);

@@ -16,13 +16,6 @@ public class EnemyTests
         return enemy;
     }
 
-    private static Projectile Shot(float damage)
-    {
-        var shot = Object.Instantiate(World.Field<GameObject>(World.Find<PlayerAttack>(), "projectile")).GetComponent<Projectile>();
-        shot.damage = damage;
-        return shot;
-    }
-
     private static GameObject Model(GameObject body) => body.GetComponentInChildren<SendEvent>().gameObject;
 
     [Fact]
@@ -46,7 +39,7 @@ public class EnemyTests
         Assert.False(weapon.enabled);
         Assert.True(agent.enabled);
 
-        Projectile shot = Shot(60);
+        Projectile shot = World.Shot(60);
         World.Touch(body.GetComponent<EnemyBase>(), shot);
         Assert.Equal(40, enemy.health);
         World.Touch(body.GetComponent<EnemyBase>(), shot);
@@ -94,7 +87,7 @@ public class EnemyTests
         Assert.Equal(3, balls.Length);
         Assert.All(balls, b => Assert.Equal(15, b.GetComponent<Rigidbody>().velocity.magnitude, 3));
 
-        World.Touch(flipped.GetComponent<EnemyBase>(), Shot(1000));
+        World.Touch(flipped.GetComponent<EnemyBase>(), World.Shot(1000));
         World.Player().mana = 100;
         Host.Press("Perspective");
         Host.Step();

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -41,18 +40,16 @@ public static class World
     }
 
     /// <summary>Reads a serialized or private field, as the inspector would show it.</summary>
-    public static T Field<T>(object target, string name) => (T)FieldInfo(target, name).GetValue(target);
+    public static T Field<T>(object target, string name) => (T)Scenes.SerializedField(target, name).GetValue(target);
 
     /// <summary>Sets a serialized or private field, as the inspector would.</summary>
-    public static void Set(object target, string name, object value) => FieldInfo(target, name).SetValue(target, value);
+    public static void Set(object target, string name, object value) => Scenes.SerializedField(target, name).SetValue(target, value);
 
-    private static FieldInfo FieldInfo(object target, string name)
+    /// <summary>A player's projectile carrying the given damage.</summary>
+    public static Projectile Shot(float damage)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
+        var shot = UnityEngine.Object.Instantiate(Field<GameObject>(Find<PlayerAttack>(), "projectile")).GetComponent<Projectile>();
+        shot.damage = damage;
+        return shot;
     }
 }
