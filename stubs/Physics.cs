@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-    public enum PhysicMaterialCombine { Average, Minimum, Multiply, Maximum }
+    public enum PhysicMaterialCombine { Average, Minimum }
 
     public class PhysicMaterial : Object
     {

@@ -2,7 +2,6 @@
 // Texture2D with PNG encoding (through StbImageWriteSharp), Camera's screen-to-world projection,
 // ParticleSystem and an Animator without clips. Nothing is drawn. Own code.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using StbImageWriteSharp;
 
@@ -54,9 +53,9 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture2D : Object
     {
@@ -137,15 +136,11 @@ namespace UnityEngine
         public bool IsName(string name) => name == state;
     }
 
-    /// <summary>No clips: every layer stays in "Default"; animation events come from the host.</summary>
+    /// <summary>No clips, so parameters drive nothing: every layer stays in "Default"; animation events come from the host.</summary>
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, float> floats = new();
-        private readonly HashSet<string> triggers = new();
-
-        public void SetTrigger(string name) => triggers.Add(name);
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0;
+        public void SetTrigger(string name) { }
+        public void SetFloat(string name, float value) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new("Default");
     }
 }

@@ -114,7 +114,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) => this.name = name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
