@@ -20,14 +20,11 @@ public static partial class Scenes
 
     private static string controls;
 
+    private static GameObject prefabSet;
+
     private static GameObject[] Lobby()
     {
-        GameObject loader = Root("DataLoader");
-        loader.AddComponent<DataLoader>();
-        GameObject canvas = Root("Canvas");
-        GameObject pauseMenu = Child("PauseMenu", canvas, false);
-        pauseMenu.AddComponent<LobbyMenu>();
-        GameObject managers = Managers(pauseMenu);
+        (GameObject loader, GameObject canvas, GameObject pauseMenu) = Common<LobbyMenu>();
 
         GameObject shopPanel = Child("ShopPanel", canvas, false);
         ShopMenu shopMenu = shopPanel.AddComponent<ShopMenu>();
@@ -37,7 +34,6 @@ public static partial class Scenes
             shopMenu.Set(stat + "PriceText", Text(stat + "Price", Child(stat + "PriceRow", shopPanel)));
             shopMenu.Set(stat + "Button", Child(stat + "Button", shopPanel));
         }
-        CoinCounter(canvas);
 
         GameObject shop = Root("Shop");
         shop.transform.position = new Vector3(10, 0, 0);
@@ -50,43 +46,33 @@ public static partial class Scenes
         GameObject floor = Root("Floor", "MeshDisplay", "Floor");
         Box(floor, new Vector3(40, 0.01f, 40));
 
-        return new[] { loader, canvas, managers, Cameras(), floor, shop, cave, Player(null, null) };
+        return new[] { loader, canvas, Cameras(), floor, shop, cave, Player(pauseMenu, null, null) };
     }
 
     private static GameObject[] Level()
     {
-        GameObject prefabs = Root("Prefabs");
-        GameObject loader = Root("DataLoader");
-        loader.AddComponent<DataLoader>();
+        GameObject prefabs = Prefabs();
+        (GameObject loader, GameObject canvas, GameObject pauseMenu) = Common<LevelMenu>();
         GameObject levelManager = Root("LevelManager");
         levelManager.AddComponent<LevelManager>();
 
-        GameObject canvas = Root("Canvas");
-        GameObject pauseMenu = Child("PauseMenu", canvas, false);
-        pauseMenu.AddComponent<LevelMenu>();
         GameObject gameOver = Child("GameOver", canvas, false);
         gameOver.AddComponent<LevelMenu>();
-        GameObject managers = Managers(pauseMenu);
-
         GameObject hp = Child("HP", canvas);
         hp.AddComponent<HPFill>().Set("slider", hp.AddComponent<Slider>());
         GameObject mana = Child("Mana", canvas);
         mana.AddComponent<ManaFill>().Set("slider", mana.AddComponent<Slider>());
-        CoinCounter(canvas);
         Child("LevelCounter", canvas).AddComponent<LevelCounter>().Set("levelText", Text("Level", canvas));
 
-        GameObject playerStats = WithInput(Child("PlayerStats", canvas));
-        GameObject statsPanel = Child("Panel", playerStats, false);
-        PlayerStats statsScript = playerStats.AddComponent<PlayerStats>().Set("playerStatsPanel", statsPanel);
+        GameObject cameras = Cameras();
+        GameObject player = Player(pauseMenu, prefabs, gameOver);
+        GameObject statsPanel = Child("PlayerStats", canvas, false);
+        PlayerStats statsScript = player.AddComponent<PlayerStats>().Set("playerStatsPanel", statsPanel);
         foreach (string stat in Stats) statsScript.Set(stat + "Text", Text(stat, statsPanel));
-        GameObject weaponStats = WithInput(Child("WeaponStats", canvas));
-        GameObject weaponPanel = Child("Panel", weaponStats, false);
-        WeaponStats weaponScript = weaponStats.AddComponent<WeaponStats>().Set("weaponStatPanel", weaponPanel);
+        GameObject weaponPanel = Child("WeaponStats", canvas, false);
+        WeaponStats weaponScript = player.AddComponent<WeaponStats>().Set("weaponStatPanel", weaponPanel);
         foreach (string field in new[] { "itemName", "damage", "fireRate", "projectileSpeed" })
             weaponScript.Set(field, Text(field, weaponPanel));
-
-        GameObject cameras = Cameras();
-        GameObject player = Player(prefabs, gameOver);
 
         GameObject navMesh = Root("NavMesh");
         navMesh.AddComponent<NavMeshSurface>();
@@ -105,7 +91,7 @@ public static partial class Scenes
         GameObject ball = Prefab(prefabs, "DragonBall", "DragonBall", body: true);
         ball.AddComponent<DragonBall>();
         GameObject burst = Prefab(prefabs, "Burst");
-        burst.AddComponent<ParticleSystem>();
+        Effect(burst, 1);
         burst.AddComponent<Burst>();
         enemies.AddComponent<EnemySpawner>().Set("bossPrefab", Boss(prefabs, ball)).Set("enemies", new List<GameObject>
         {
@@ -126,7 +112,7 @@ public static partial class Scenes
         texture.AddComponent<MeshRenderer>().sharedMaterial = new Material();
         map.AddComponent<TextureCreator>().Set("target", texture);
 
-        return new[] { loader, levelManager, canvas, managers, cameras, player, navMesh, objects, enemies, map };
+        return new[] { loader, levelManager, canvas, cameras, player, navMesh, objects, enemies, map };
     }
 
     /// <summary>A prefab: kept under the never-activated Prefabs root.</summary>
@@ -146,23 +132,37 @@ public static partial class Scenes
         return box;
     }
 
-    private static GameObject WithInput(GameObject go)
+    /// <summary>
+    /// A Prefabs root kept over scene loads, as Unity keeps its assets, so that scripts leaving the
+    /// Level can still copy them; the set of the Level before goes once its objects are gone.
+    /// </summary>
+    private static GameObject Prefabs()
     {
-        controls ??= File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerControls.inputactions"));
-        go.AddComponent<PlayerInput>().actions = InputActionAsset.FromJson(controls);
-        return go;
+        UnityEngine.Object.Destroy(prefabSet);
+        prefabSet = Root("Prefabs");
+        UnityEngine.Object.DontDestroyOnLoad(prefabSet);
+        return prefabSet;
     }
 
-    private static GameObject Managers(GameObject pauseMenu)
+    /// <summary>A particle effect that removes its object once it has played.</summary>
+    private static void Effect(GameObject go, float duration)
     {
-        GameObject managers = Root("Managers");
-        WithInput(Child("FlipManager", managers)).AddComponent<FlipManager>();
-        WithInput(Child("PauseManager", managers)).AddComponent<PauseManager>().Set("pauseMenu", pauseMenu);
-        return managers;
+        ParticleSystem.MainModule main = go.AddComponent<ParticleSystem>().main;
+        main.duration = duration;
+        main.stopAction = ParticleSystemStopAction.Destroy;
     }
 
-    private static void CoinCounter(GameObject canvas)
-        => Child("CoinCounter", canvas).AddComponent<CoinCounter>().Set("counterText", Text("Coins", canvas));
+    /// <summary>What the Lobby and the Level share: the data loader, and a canvas with the coin counter and a pause menu.</summary>
+    private static (GameObject loader, GameObject canvas, GameObject pauseMenu) Common<TMenu>() where TMenu : Component
+    {
+        GameObject loader = Root("DataLoader");
+        loader.AddComponent<DataLoader>();
+        GameObject canvas = Root("Canvas");
+        GameObject pauseMenu = Child("PauseMenu", canvas, false);
+        pauseMenu.AddComponent<TMenu>();
+        Child("CoinCounter", canvas).AddComponent<CoinCounter>().Set("counterText", Text("Coins", canvas));
+        return (loader, canvas, pauseMenu);
+    }
 
     /// <summary>Both views look down on the map from above; in the flipped one +z is up on the screen.</summary>
     private static GameObject Cameras()
@@ -180,10 +180,17 @@ public static partial class Scenes
         return cameras;
     }
 
-    /// <summary>The player; in the Level (with prefabs) also its attack, items and hits.</summary>
-    private static GameObject Player(GameObject prefabs, GameObject gameOver)
+    /// <summary>
+    /// The player, with the one PlayerInput and the scripts that read it (the flip and pause managers);
+    /// in the Level (with prefabs) also its attack, items and hits.
+    /// </summary>
+    private static GameObject Player(GameObject pauseMenu, GameObject prefabs, GameObject gameOver)
     {
-        GameObject player = WithInput(Root("Player", "Player"));
+        controls ??= File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerControls.inputactions"));
+        GameObject player = Root("Player", "Player");
+        player.AddComponent<PlayerInput>().actions = InputActionAsset.FromJson(controls);
+        player.AddComponent<FlipManager>();
+        player.AddComponent<PauseManager>().Set("pauseMenu", pauseMenu);
         Box(player, new Vector3(1, 2, 1));
         player.AddComponent<Rigidbody>().useGravity = false;
         player.AddComponent<Gravity>();
@@ -226,6 +233,7 @@ public static partial class Scenes
         GameObject pool = Prefab(prefabs, "AcidPool", "AcidPool");
         pool.AddComponent<AcidPool>();
         GameObject drop = Prefab(prefabs, "AcidDrop", "AcidDrop", body: true);
+        drop.AddComponent<Gravity>();
         drop.AddComponent<AcidDrop>().Set("acidDecals", new[] { pool });
         GameObject generator = Prefab(prefabs, "AcidGenerator");
         GameObject spawner = Child("Spawner", generator);
@@ -294,6 +302,7 @@ public static partial class Scenes
     private static GameObject Boss(GameObject prefabs, GameObject ball)
     {
         GameObject explosion = Prefab(prefabs, "Explosion", box: false);
+        Effect(explosion, 2);
         explosion.AddComponent<Explosion>();
         Box(Child("Collider", explosion, true, "Explosion"), Vector3.one);
         GameObject dragon = Prefab(prefabs, "Dragon");

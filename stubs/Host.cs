@@ -21,13 +21,13 @@ namespace UnityEngine
             return run;
         }
 
-        /// <summary>Presses a button: every enabled action of that name performs.</summary>
+        /// <summary>Presses a button: the paired PlayerInput's enabled actions of that name perform.</summary>
         public static void Press(string action) => InputAction.Device(action, 1f);
 
-        /// <summary>Releases a button: every enabled action of that name is canceled.</summary>
+        /// <summary>Releases a button: the paired PlayerInput's enabled actions of that name are canceled.</summary>
         public static void Release(string action) => InputAction.Device(action, 0f);
 
-        /// <summary>Sets a value (a Vector2 such as Movement or MousePosition) on every enabled action of that name.</summary>
+        /// <summary>Sets a value (a Vector2 such as Movement or MousePosition) on the paired PlayerInput's enabled actions of that name.</summary>
         public static void SetValue<T>(string action, T value) where T : struct => InputAction.Device(action, value);
 
         public static string persistentDataPath
@@ -75,11 +75,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object, and resets time, input, scene and the frame loop.</summary>
+        /// <summary>Destroys every object, the scene's before the persistent ones, and resets time, input, scene and the frame loop.</summary>
         public static void Reset()
         {
             Engine.playing = true;
-            foreach (GameObject root in Engine.roots.ToArray()) Engine.DestroyNow(root);
+            foreach (GameObject root in Engine.roots.OrderBy(r => r.persistent).ToArray()) Engine.DestroyNow(root);
             Engine.roots.Clear();
             Engine.components.Clear();
             Engine.coroutines.Clear();
@@ -91,7 +91,7 @@ namespace UnityEngine
             Engine.context = new Engine.FrameContext();
             Time.time = 0;
             Time.timeScale = 1;
-            InputAction.all.Clear();
+            PlayerInput.paired.Clear();
             AI.NavMesh.built = false;
         }
     }

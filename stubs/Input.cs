@@ -1,6 +1,7 @@
 // Stand-in of Unity's Input System: an actions asset read from a .inputactions file, actions with
 // performed and canceled, and PlayerInput, which enables its first action map. The device side
-// (Host.Press, Release, SetValue) reaches every enabled action of a name. Own code.
+// (Host.Press, Release, SetValue) is paired with one PlayerInput, the first enabled one, and
+// reaches its enabled actions of a name. Own code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,14 +11,9 @@ namespace UnityEngine.InputSystem
 {
     public class InputAction
     {
-        internal static readonly List<InputAction> all = new();
         private object value;
 
-        internal InputAction(string name)
-        {
-            this.name = name;
-            all.Add(this);
-        }
+        internal InputAction(string name) => this.name = name;
 
         public string name { get; }
         public bool enabled { get; private set; }
@@ -37,7 +33,9 @@ namespace UnityEngine.InputSystem
 
         internal static void Device(string actionName, object input)
         {
-            foreach (InputAction action in all.Where(a => a.enabled && a.name == actionName).ToArray())
+            InputActionAsset paired = PlayerInput.paired.FirstOrDefault()?.actions;
+            if (paired == null) return;
+            foreach (InputAction action in paired.maps.SelectMany(m => m).Where(a => a.enabled && a.name == actionName).ToArray())
             {
                 action.value = input;
                 bool released = input.Equals(Activator.CreateInstance(input.GetType()));
@@ -70,15 +68,28 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    /// <summary>Enables the actions of its first map while it is enabled.</summary>
+    /// <summary>
+    /// Enables the actions of its first map while it is enabled. As in Unity, each one is a player and
+    /// no two are paired with the same device: the device goes to the first one enabled.
+    /// </summary>
     public class PlayerInput : MonoBehaviour
     {
+        internal static readonly List<PlayerInput> paired = new();
+
         [SerializeField] private InputActionAsset asset;
 
         public InputActionAsset actions { get => asset; set => asset = value; }
 
-        private void OnEnable() => asset?.maps.FirstOrDefault()?.ForEach(a => a.Enable());
+        private void OnEnable()
+        {
+            paired.Add(this);
+            asset?.maps.FirstOrDefault()?.ForEach(a => a.Enable());
+        }
 
-        private void OnDisable() => asset?.maps.FirstOrDefault()?.ForEach(a => a.Disable());
+        private void OnDisable()
+        {
+            paired.Remove(this);
+            asset?.maps.FirstOrDefault()?.ForEach(a => a.Disable());
+        }
     }
 }

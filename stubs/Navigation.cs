@@ -1,5 +1,6 @@
-// Stand-in of the Unity engine: NavMeshAgent walking straight toward its destination, NavMesh
-// sampling once a surface has been built, and NavMeshSurface. No real nav mesh is baked. Own code.
+// Stand-in of the Unity engine: NavMeshAgent walking straight toward its destination and facing
+// it, NavMesh sampling once a surface has been built, and NavMeshSurface. No real nav mesh is
+// baked. Own code.
 using UnityEngine;
 
 namespace UnityEngine.AI
@@ -49,7 +50,10 @@ namespace UnityEngine.AI
 
         private void OnDisable() => velocity = Vector3.zero;
 
-        /// <summary>Each frame an enabled agent that is not stopped walks straight toward its destination.</summary>
+        /// <summary>
+        /// Each frame an enabled agent that is not stopped walks straight toward its destination and,
+        /// with updateRotation, faces where it walks, turning about y only.
+        /// </summary>
         private void Update()
         {
             if (target == null || isStopped || Time.deltaTime <= 0)
@@ -61,6 +65,8 @@ namespace UnityEngine.AI
             Vector3 to = Vector3.MoveTowards(from, target.Value, speed * Time.deltaTime);
             velocity = (to - from) / Time.deltaTime;
             if (updatePosition) transform.position = to;
+            Vector3 heading = new(velocity.x, 0, velocity.z);
+            if (updateRotation && heading != Vector3.zero) transform.rotation = Quaternion.LookRotation(heading);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: meshes with real vertex normals, renderers and materials,
 // Texture2D with PNG encoding (through StbImageWriteSharp), Camera's screen-to-world projection,
-// ParticleSystem and an Animator without clips. Nothing is drawn. Own code.
+// a ParticleSystem that plays for its duration, and an Animator without clips. Nothing is drawn.
+// Own code.
 using System;
 using System.IO;
 using StbImageWriteSharp;
@@ -127,7 +128,33 @@ namespace UnityEngine
         }
     }
 
-    public class ParticleSystem : Component { }
+    public enum ParticleSystemStopAction { None, Destroy }
+
+    /// <summary>Emits nothing: it plays for main.duration of game time, then carries out main.stopAction.</summary>
+    public class ParticleSystem : Behaviour
+    {
+        [SerializeField] private float duration = 5;
+        [SerializeField] private ParticleSystemStopAction stopAction;
+        private float played;
+
+        public MainModule main => new(this);
+
+        private void Update()
+        {
+            played += Time.deltaTime;
+            if (played >= duration && stopAction == ParticleSystemStopAction.Destroy) Destroy(gameObject);
+        }
+
+        public readonly struct MainModule
+        {
+            private readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system) => this.system = system;
+
+            public float duration { set => system.duration = value; }
+            public ParticleSystemStopAction stopAction { set => system.stopAction = value; }
+        }
+    }
 
     public struct AnimatorStateInfo
     {

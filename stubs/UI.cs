@@ -4,7 +4,10 @@ namespace UnityEngine.UI
 {
     public class Slider : Behaviour
     {
-        public float value { get; set; }
+        private float current;
+
+        /// <summary>Clamped to 0..1, the default slider's range.</summary>
+        public float value { get => current; set => current = Mathf.Clamp01(value); }
     }
 }
 

@@ -18,6 +18,7 @@ public class BossTests
 
         Host.Step(60);
         Assert.InRange(Vector3.Distance(knight.transform.position, player.position), 8, 24);
+        Assert.True(Vector3.Dot(knight.transform.forward, (player.position - knight.transform.position).normalized) > 0.9f, "the knight faces the player it walks to");
         Assert.False(knight.attack2.active);
         Assert.True(knight.attack1.active && knight.attack3.active);
         var clock = Stopwatch.StartNew();

@@ -46,6 +46,8 @@ public class HazardTests
         drop = StepUntil<AcidDrop>(130);
         Assert.Equal(Vector3.zero, drop.GetComponent<Rigidbody>().velocity);
         Assert.False(drop.GetComponent<Rigidbody>().useGravity);
+        Host.Step();
+        Assert.True(drop.GetComponent<Rigidbody>().velocity.z < 0, "the game's gravity pulls the drop down the side view");
         Barrel barrel = World.Find<Barrel>();
         barrel.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -1);
         Host.Step();
