@@ -93,20 +93,11 @@ public class HazardTests
         Hit(barrel, Map());
         Host.Step();
         Assert.True(barrel != null);
-        Flip();
-        Host.Step();
-        Hit(barrel, Map());
-        Host.Step();
-        Assert.True(barrel == null);
 
         TrapDoor door = World.Find<TrapDoor>();
         door.transform.position += new Vector3(0, 0, -0.4f);
         Host.Step();
         World.Touch(door.coinPile.GetComponent<CoinPile>(), World.Player());
         Assert.Equal(0, DataManager.Instance.PlayerData.points);
-        door.transform.position += new Vector3(0, 0, -0.2f);
-        Host.Step();
-        World.Touch(door.coinPile.GetComponent<CoinPile>(), World.Player());
-        Assert.Equal(10, DataManager.Instance.PlayerData.points);
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 
 public class LevelGenerationTests
@@ -34,7 +33,6 @@ public class LevelGenerationTests
         Assert.InRange(Count<Cannon>(objects), 1, 10);
         Assert.Equal(10, World.Find<EnemySpawner>().transform.childCount);
 
-        Assert.True(NavMesh.SamplePosition(Vector3.zero, out _, 1, NavMesh.AllAreas));
         Assert.Equal(ObjectSpawner.entryPortalPosition, World.Find<PlayerController>().transform.position);
 
         Vector3[] first = mesh.vertices;

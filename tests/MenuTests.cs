@@ -57,6 +57,8 @@ public class MenuTests
         Assert.Equal("Volume: 10", volumeText.text);
         for (int i = 0; i < 11; i++) volume.DownVolume();
         Assert.Equal("Volume: 0", volumeText.text);
-        Assert.Equal("{\"volume\":0,\"difficulty\":0}", File.ReadAllText(Path.Combine(folder, "playerOptions.json")));
+        PlayerOptions saved = World.Saved<PlayerOptions>(folder, "playerOptions.json");
+        Assert.Equal(0, saved.volume);
+        Assert.Equal(Difficulty.peaceful, saved.difficulty);
     }
 }

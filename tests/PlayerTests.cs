@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -190,9 +189,8 @@ public class PlayerTests
 
         Host.Press("Drop");
         fire.GetComponent<PrimaryItem>().stats = new PrimaryStats("Stick", 1, 1, 1);
-        MethodInfo pickUp = typeof(PlayerInteraction).GetMethod("PickUpPrimary", BindingFlags.Instance | BindingFlags.NonPublic);
-        var thrown = Assert.Throws<TargetInvocationException>(() => pickUp.Invoke(player.GetComponent<PlayerInteraction>(), new object[] { fire }));
-        Assert.Equal("Invalid item name.", thrown.InnerException.Message);
+        var thrown = Assert.Throws<Xunit.Sdk.XunitException>(() => World.Touch(player, fire));
+        Assert.Contains("Invalid item name.", thrown.Message);
     }
 
     [Fact]
@@ -212,7 +210,9 @@ public class PlayerTests
         knight.attack3.attackDamage = 4;
         var explosion = Object.Instantiate(World.Field<GameObject>(knight, "explosionPrefab")).GetComponent<Explosion>();
         explosion.damage = 6;
-        EnemyWeapon weapon = World.Find<EnemyWeapon>();
+        Transform enemies = World.Find<EnemySpawner>().transform;
+        EnemyBase melee = Enumerable.Range(0, enemies.childCount).Select(i => enemies.GetChild(i).GetComponentInChildren<EnemyBase>())
+            .First(e => e.GetType() == typeof(EnemyMeleeNormal));
         GameObject ball = Object.Instantiate(World.Field<GameObject>(World.Find<EnemyRangedNormal>(), "projectile"));
         GameObject cannonBall = Object.Instantiate(World.Field<GameObject>(World.Find<Cannon>(), "projectile"));
         cannonBall.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
@@ -228,8 +228,10 @@ public class PlayerTests
             Assert.Equal(health, hit.health, 3);
             Assert.Equal(health / 100, healthBar.value, 4);
         }
+        knight.attack1.StartAttack(knight);
         World.Touch(player, knight.GetComponentInChildren<KnightWeapon>());
         Expect(3);
+        knight.attack3.StartAttack(knight);
         World.Touch(player, knight.GetComponentInChildren<KnightBody>());
         Expect(4);
         World.Touch(player, explosion.transform.GetChild(0));
@@ -244,14 +246,19 @@ public class PlayerTests
         Expect(0.5f);
         Assert.False(World.Field<GameObject>(hit, "gameOverMenu").activeSelf);
 
-        weapon.enemyBase.attackDamage = 100;
-        World.Touch(player, weapon);
+        melee.attackDamage = 100;
+        melee.GetComponentInChildren<SendEvent>().gameObject.SendMessage("DoAttack");
+        World.Touch(player, melee.GetComponentInChildren<EnemyWeapon>());
         Assert.True(hit.health <= 0);
         Assert.True(World.Field<GameObject>(hit, "gameOverMenu").activeSelf);
         Assert.Equal(0, Time.timeScale);
         Assert.False(PauseManager.active);
         Host.Press("Pause");
         Assert.Equal(0, Time.timeScale);
+
+        World.Field<GameObject>(hit, "gameOverMenu").GetComponent<LevelMenu>().GoLobby();
+        Host.Step();
+        Assert.Equal(("Lobby", 1f), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Time.timeScale));
     }
 
     [Fact]

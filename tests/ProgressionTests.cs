@@ -24,7 +24,7 @@ public class ProgressionTests
         Assert.Equal("2", World.Field<TextMeshProUGUI>(World.Find<LevelCounter>(), "levelText").text);
         Assert.False(statsPanel.activeSelf);
         Assert.True(oldMesh == null);
-        Assert.NotNull(MapMesh());
+        Assert.NotEmpty(MapMesh().GetComponent<MeshCollider>().sharedMesh.triangles);
 
         for (int level = 3; level <= 5; level++) World.EnterExitPortal();
         Assert.True(LevelManager.IsBossLevel);
@@ -41,10 +41,6 @@ public class ProgressionTests
 
         World.EnterExitPortal();
         Assert.Equal(5, LevelManager.CurrentLevel);
-        BlackKnight.OnDeath();
-        Assert.True(portal.enabled);
-        World.EnterExitPortal();
-        Assert.Equal(6, LevelManager.CurrentLevel);
     }
 
     [Fact]

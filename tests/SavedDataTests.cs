@@ -29,7 +29,7 @@ public class SavedDataTests
         Assert.True(Notice().activeSelf);
 
         World.Find<MainMenu>().QuitGame();
-        Assert.Contains("\"movement\":100", File.ReadAllText(Path.Combine(fresh, "playerData.json")));
+        Assert.Equal(100, World.Saved<PlayerData>(fresh, "playerData.json").movement);
         Assert.Contains("\"difficulty\":2", File.ReadAllText(Path.Combine(fresh, "playerOptions.json")));
         Assert.Equal("true", File.ReadAllText(Path.Combine(fresh, "showNotice.json")));
     }
@@ -41,7 +41,7 @@ public class SavedDataTests
         DataManager.AddPoints(30);
         Assert.Contains("\"points\":30", File.ReadAllText(Path.Combine(folder, "playerData.json")));
         DataManager.SetVolume(8);
-        Assert.Contains("\"volume\":8", File.ReadAllText(Path.Combine(folder, "playerOptions.json")));
+        Assert.Equal(8, World.Saved<PlayerOptions>(folder, "playerOptions.json").volume);
 
         // The notice's button is wired in the scene to these two calls.
         DataManager.Instance.ShowNotice = false;
