@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
@@ -8,9 +7,7 @@ public class EnemyTests
     /// <summary>An enemy of the given kind moved out of the cave to x, with the player 10 further along.</summary>
     private static EnemyParent Enemy<T>(float x = 1000) where T : EnemyBase
     {
-        Transform enemies = World.Find<EnemySpawner>().transform;
-        EnemyParent enemy = Enumerable.Range(0, enemies.childCount).Select(i => enemies.GetChild(i).GetComponent<EnemyParent>())
-            .First(e => World.Field<GameObject>(e, "normalChild").GetComponent<EnemyBase>().GetType() == typeof(T));
+        EnemyParent enemy = World.Enemy<T>().transform.parent.GetComponent<EnemyParent>();
         enemy.transform.position = new Vector3(x, 0, 0);
         World.Player().GetComponent<Rigidbody>().position = new Vector3(x + 10, 0, 0);
         return enemy;

@@ -210,9 +210,7 @@ public class PlayerTests
         knight.attack3.attackDamage = 4;
         var explosion = Object.Instantiate(World.Field<GameObject>(knight, "explosionPrefab")).GetComponent<Explosion>();
         explosion.damage = 6;
-        Transform enemies = World.Find<EnemySpawner>().transform;
-        EnemyBase melee = Enumerable.Range(0, enemies.childCount).Select(i => enemies.GetChild(i).GetComponentInChildren<EnemyBase>())
-            .First(e => e.GetType() == typeof(EnemyMeleeNormal));
+        EnemyBase melee = World.Enemy<EnemyMeleeNormal>();
         GameObject ball = Object.Instantiate(World.Field<GameObject>(World.Find<EnemyRangedNormal>(), "projectile"));
         GameObject cannonBall = Object.Instantiate(World.Field<GameObject>(World.Find<Cannon>(), "projectile"));
         cannonBall.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,6 +32,14 @@ public static class World
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
 
     public static PlayerController Player() => Find<PlayerController>();
+
+    /// <summary>The body of a spawned enemy of exactly this kind (the ranged kind derives from the melee one).</summary>
+    public static EnemyBase Enemy<T>() where T : EnemyBase
+    {
+        Transform enemies = Find<EnemySpawner>().transform;
+        return Enumerable.Range(0, enemies.childCount).Select(i => enemies.GetChild(i).GetComponentInChildren<EnemyBase>())
+            .First(e => e.GetType() == typeof(T));
+    }
 
     /// <summary>Sends a trigger contact between two objects' colliders, as the physics would report it: only from an enabled collider.</summary>
     public static void Touch(Component target, UnityEngine.Object other, string message = "OnTriggerEnter")
