@@ -18,7 +18,8 @@ public static partial class Scenes
 
     private static readonly string[] Stats = { "damage", "attack", "movement", "jump", "levitation", "health", "mana" };
 
-    private static string controls;
+    /// <summary>The project's one input actions asset: every scene's player shares it, so it outlives their scenes.</summary>
+    private static InputActionAsset controls;
 
     private static GameObject prefabSet;
 
@@ -186,9 +187,9 @@ public static partial class Scenes
     /// </summary>
     private static GameObject Player(GameObject pauseMenu, GameObject prefabs, GameObject gameOver)
     {
-        controls ??= File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerControls.inputactions"));
+        controls ??= InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerControls.inputactions")));
         GameObject player = Root("Player", "Player");
-        player.AddComponent<PlayerInput>().actions = InputActionAsset.FromJson(controls);
+        player.AddComponent<PlayerInput>().actions = controls;
         player.AddComponent<FlipManager>();
         player.AddComponent<PauseManager>().Set("pauseMenu", pauseMenu);
         Box(player, new Vector3(1, 2, 1));

@@ -19,8 +19,10 @@ public class Dragon : MonoBehaviour
     private float attackRate = 2;
 
     private Transform player;
+    private bool killed;
     /// <summary>
-    /// Static, so it counts across all dragons and persists until scene reload.
+    /// Static, so it counts the living dragons across all of them; one destroyed without a kill,
+    /// as on a scene load, leaves the count too.
     /// </summary>
     private static int count = 0;
     void Start()
@@ -57,10 +59,10 @@ public class Dragon : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Projectile"))
+        if (other.CompareTag("Projectile") && !killed)
         {
-            // Every projectile trigger counts one kill, so a second hit before destruction lowers
-            // the count again.
+            // A second hit before destruction counts no second kill.
+            killed = true;
             count--;
             if (count == 0)
             {
@@ -71,5 +73,11 @@ public class Dragon : MonoBehaviour
             }
             Destroy(this.gameObject);
         }
+    }
+
+    private void OnDestroy()
+    {
+        if (!killed)
+            count--;
     }
 }

@@ -31,11 +31,13 @@ public abstract class EnemyBase : MonoBehaviour
     protected abstract void Move();
 
     /// <summary>
-    /// Re-enabling, as happens on a flip between children, resets the attack lockout.
+    /// Re-enabling, as happens on a flip between children, resets the attack lockout and restarts
+    /// the agent that an attack cut short by the flip left stopped.
     /// </summary>
     private void OnEnable()
     {
         canAttack = true;
+        agent.enabled = true;
     }
     protected virtual void Start()
     {

@@ -11,6 +11,8 @@ public class FlipManager : MonoBehaviour
     private PlayerInput playerInput;
     
     private InputAction perspectiveAction;
+
+    private Action<InputAction.CallbackContext> onPerspective;
     
     /// <summary>
     /// Invoked when the perspective has been changed
@@ -43,8 +45,9 @@ public class FlipManager : MonoBehaviour
 
     private void Start()
     {
-        // The handler is added in Start and is never removed, so it lives as long as this object.
-        perspectiveAction.performed += _ =>
+        // The handler is added in Start and removed in OnDestroy, since the actions asset outlives
+        // this object.
+        perspectiveAction.performed += onPerspective = _ =>
         {
             // Boss levels and the lobby are checked before mana, so a blocked flip never spends
             // anything.
@@ -79,6 +82,11 @@ public class FlipManager : MonoBehaviour
 
             Flip();
         };
+    }
+
+    private void OnDestroy()
+    {
+        perspectiveAction.performed -= onPerspective;
     }
 
     /// <summary>

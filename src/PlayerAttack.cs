@@ -20,6 +20,7 @@ public class PlayerAttack : MonoBehaviour
     [SerializeField] Transform projectileSpawner;
 
     Queue<GameObject> projectileQueue = new();
+    Action<InputAction.CallbackContext> onAttack;
 
     private void Awake()
     {
@@ -41,7 +42,7 @@ public class PlayerAttack : MonoBehaviour
     {
         // Fires only with a primary equipped and no cooldown running. The cooldown starts right
         // after the shot.
-        attack.performed += _ =>
+        attack.performed += onAttack = _ =>
         {
             if (canAttack && hasPrimary)
             {
@@ -49,6 +50,14 @@ public class PlayerAttack : MonoBehaviour
                 StartCoroutine(AttackCooldown());
             }
         };
+    }
+
+    /// <summary>
+    /// The actions asset outlives the scene, so the handler goes with this object.
+    /// </summary>
+    private void OnDestroy()
+    {
+        attack.performed -= onAttack;
     }
 
     IEnumerator AttackCooldown()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -13,6 +14,9 @@ public class PlayerController : MonoBehaviour
     private InputAction mousePosition;
     private InputAction levitate;
     private InputAction jump;
+    private Action<InputAction.CallbackContext> onJump;
+    private Action<InputAction.CallbackContext> onLevitate;
+    private Action<InputAction.CallbackContext> onLevitateEnd;
     private Rigidbody rb;
     private Gravity gravity;
     [HideInInspector] public Animator animator;
@@ -73,9 +77,19 @@ public class PlayerController : MonoBehaviour
 
         // Input only arms the buffer; the jump itself runs in FixedUpdate so it stays in step with
         // physics.
-        jump.performed += _ => jumpBuffer = 7;
-        levitate.performed += _ => applyLevitation = true;
-        levitate.canceled += _ => applyLevitation = false;
+        jump.performed += onJump = _ => jumpBuffer = 7;
+        levitate.performed += onLevitate = _ => applyLevitation = true;
+        levitate.canceled += onLevitateEnd = _ => applyLevitation = false;
+    }
+
+    /// <summary>
+    /// The actions asset outlives the scene, so the handlers go with this object.
+    /// </summary>
+    private void OnDestroy()
+    {
+        jump.performed -= onJump;
+        levitate.performed -= onLevitate;
+        levitate.canceled -= onLevitateEnd;
     }
 
     /* FixedUpdate.. 

@@ -11,6 +11,8 @@ public class PlayerInteraction : MonoBehaviour
     private PlayerInput playerInput;
     private InputAction interaction;
     private InputAction drop;
+    private Action<InputAction.CallbackContext> onInteract;
+    private Action<InputAction.CallbackContext> onDrop;
 
     [SerializeField] private GameObject[] itemDisplays;
 
@@ -35,7 +37,7 @@ public class PlayerInteraction : MonoBehaviour
 
     void Start()
     {
-        interaction.performed += _ =>
+        interaction.performed += onInteract = _ =>
         {
             // The interact key only acts while a barrel is in range.
             if (activeObject != null && activeObject.CompareTag("Barrel"))
@@ -43,7 +45,16 @@ public class PlayerInteraction : MonoBehaviour
                 activeObject.GetComponent<Barrel>().Interact();
             }
         };
-        drop.performed += _ => DropPrimary();
+        drop.performed += onDrop = _ => DropPrimary();
+    }
+
+    /// <summary>
+    /// The actions asset outlives the scene, so the handlers go with this object.
+    /// </summary>
+    private void OnDestroy()
+    {
+        interaction.performed -= onInteract;
+        drop.performed -= onDrop;
     }
 
     private void PickUpPrimary(GameObject primaryObject)

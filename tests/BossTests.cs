@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
@@ -39,11 +40,23 @@ public class BossTests
         Assert.True(Vector3.Distance(dragon.transform.position, player.position) < gap);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("DragonBall"));
 
+        Host.Press("Pause");
+        World.Find<LevelMenu>().GoLobby();
+        Host.Step();
+        World.Touch(World.Find<Cave>(), World.Player());
+        Host.Step(2);
+        for (int level = 2; level <= 5; level++) World.EnterExitPortal();
+        knight = World.Find<BlackKnight>();
+        shot = World.Shot(800);
+        World.Touch(knight, shot);
+        Assert.True(FlipManager.flipped);
+
         int killed = 0;
         for (; World.Find<Dragon>() is Dragon next && killed < 20; killed++)
         {
-            Assert.True(FlipManager.flipped);
+            Assert.True(FlipManager.flipped, "the dragons left behind and a double hit count no kill");
             World.Touch(next, shot);
+            if (killed == 0) World.Touch(next, shot);
             Host.Step();
         }
         Assert.Equal(10, killed);
@@ -53,7 +66,13 @@ public class BossTests
         MeshRenderer portal = World.Find<ExitPortal>().GetComponentInChildren<MeshRenderer>();
         Assert.False(portal.enabled);
         shot.damage = 1000;
+        int deaths = 0;
+        Action died = () => deaths++;
+        BlackKnight.OnDeath += died;
         World.Touch(knight, shot);
+        World.Touch(knight, shot);
+        BlackKnight.OnDeath -= died;
+        Assert.Equal(1, deaths);
         Assert.True(portal.enabled);
         FlipManager.Flip();
         Host.Step();

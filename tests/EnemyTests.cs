@@ -28,6 +28,14 @@ public class EnemyTests
         Host.Step(120);
         Assert.True(Vector3.Distance(body.transform.position, World.Player().transform.position) < 5);
         Assert.False(agent.enabled);
+        Vector3 stopped = body.transform.position;
+        World.Player().GetComponent<Rigidbody>().position += new Vector3(15, 0, 0);
+        Host.Press("Perspective");
+        Host.Step();
+        World.Player().mana = 100;
+        Host.Press("Perspective");
+        Host.Step(30);
+        Assert.True(body.transform.position.x > stopped.x + 1, "a flip mid-attack ends the attack");
 
         Collider weapon = World.Field<Collider>(body.GetComponent<EnemyBase>(), "attackCollider");
         Model(body).SendMessage("DoAttack");

@@ -80,8 +80,10 @@ public class LobbyTests
         Assert.Equal((1f, false), (Time.timeScale, pauseMenu.activeSelf));
 
         World.Find<Cave>().gameObject.SendMessage("OnTriggerEnter", PlayerCollider());
-        Host.Step();
+        Host.Step(2);
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
+        Host.Press("Perspective");
+        Assert.True(FlipManager.flipped, "the lobby's flip handler went with its player");
 
         StartLobby("{}");
         Host.Press("Pause");

@@ -139,7 +139,13 @@ public class PlayerTests
         Assert.Empty(GameObject.FindGameObjectsWithTag("Projectile"));
         Host.Press("Attack");
         World.Touch(World.Find<Projectile>(), World.Find<MeshCollider>());
-        Host.Step();
+        Host.Step(25);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Projectile"));
+
+        Host.Press("Pause");
+        World.Find<LevelMenu>().GoLobby();
+        Host.Step(2);
+        Host.Press("Attack");
         Assert.Empty(GameObject.FindGameObjectsWithTag("Projectile"));
     }
 
