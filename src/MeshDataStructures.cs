@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Rendering;
 
 /// <summary>
 /// Mesh grid containing square marching cubes that mark the resulting mesh
@@ -215,8 +216,10 @@ public class MeshData
     
     public Mesh CreateMesh()
     {
+        // 32-bit indices, since a large map passes the 65535 vertices that 16 bits can index.
         Mesh mesh = new Mesh
         {
+            indexFormat = IndexFormat.UInt32,
             vertices = vertices.ToArray(),
             triangles = triangles.ToArray()
         };

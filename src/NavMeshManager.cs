@@ -23,8 +23,10 @@ public class NavMeshManager : MonoBehaviour
 
     private IEnumerator UpdateNavMeshAsync()
     {
-        // Waits a frame so spawned objects are in place before the bake.
-        yield return null;
+        // Waits a frame in play mode so spawned objects are in place before the bake; outside play
+        // mode no frame resumes a coroutine, so it bakes at once.
+        if (Application.isPlaying)
+            yield return null;
         var navMeshSurfaces = GetComponents<NavMeshSurface>();
         foreach (var navMeshSurface in navMeshSurfaces)
         {

@@ -48,7 +48,8 @@ public class ObjectSpawner : MonoBehaviour
             SpawnGenerator();
         }
 
-        // Cannons are placed a frame later by physics raycast and reserve no grid cells.
+        // Cannons are placed by physics raycast, a frame later in play mode, and reserve no grid
+        // cells.
         StartCoroutine(SpawnCannons());
 
         SpawnObject(entryPortal, 3, true);
@@ -87,7 +88,9 @@ public class ObjectSpawner : MonoBehaviour
 
     private IEnumerator SpawnCannons()
     {
-        yield return null;
+        // Outside play mode no frame resumes a coroutine, so it runs through at once.
+        if (Application.isPlaying)
+            yield return null;
         for (int i = 0; i < cannons; i++)
             SpawnCannon();
     }
@@ -233,7 +236,7 @@ public class ObjectSpawner : MonoBehaviour
         }
 
         /// <summary>
-        /// Weighted pick: walks the cumulative sum until it reaches a random r in the total weight.
+        /// Weighted pick: walks the cumulative sum until it passes a random r in the total weight.
         /// Cell (0,0) maps to (-w/2, 0, -h/2). Throws if no cell is reached.
         /// </summary>
         public Vector3 GetRandomPosition(int around, bool recalculate = true)
@@ -245,7 +248,7 @@ public class ObjectSpawner : MonoBehaviour
                 for (int x = 0; x < Nodes.GetLength(1); x++)
                 {
                     current += Nodes[y, x];
-                    if (current >= r)
+                    if (current > r)
                     {
                         if (recalculate)
                         {
@@ -273,6 +276,7 @@ public class ObjectSpawner : MonoBehaviour
             {
                 for (int y = 0; y < Nodes.GetLength(0); y++)
                 {
+                    if (Nodes[y, x + space] == 0) continue;
                     top += Nodes[y, x];
                 }
             }
@@ -281,6 +285,7 @@ public class ObjectSpawner : MonoBehaviour
             {
                 for (int y = 0; y < Nodes.GetLength(0); y++)
                 {
+                    if (Nodes[y, x - space] == 0) continue;
                     bottom += Nodes[y, x];
                 }
             }
@@ -297,7 +302,7 @@ public class ObjectSpawner : MonoBehaviour
                     current += Nodes[y, x];
                     current += Nodes[y, x + space];
                     // The target is r0 + r1 and is compared with the running sum of both cells'
-                    // weights.
+                    // weights; top and bottom count only these free pairs, so the walk reaches it.
                     if (current >= r0 + r1)
                     {
                         grid.FillAround(y, x, around1);

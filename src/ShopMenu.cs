@@ -63,8 +63,10 @@ public class ShopMenu : MonoBehaviour
     private void OnEnable()
     {
         DataManager.OnDataChanged += UpdateVisuals;
-        // Draws once now, since OnDataChanged only fires on later changes.
-        UpdateVisuals(DataManager.Instance.PlayerData);
+        // Draws once now, since OnDataChanged only fires on later changes. Data not loaded yet is
+        // drawn by the load's own OnDataChanged.
+        if (DataManager.Instance.PlayerData != null)
+            UpdateVisuals(DataManager.Instance.PlayerData);
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
-// Stand-in of the Unity engine: meshes with real vertex normals, renderers and materials,
-// Texture2D with PNG encoding (through StbImageWriteSharp), Camera's screen-to-world projection,
-// a ParticleSystem that plays for its duration, and an Animator without clips. Nothing is drawn.
-// Own code.
+// Stand-in of the Unity engine: meshes with real vertex normals and a 16- or 32-bit index format,
+// renderers and materials, Texture2D with PNG encoding (through StbImageWriteSharp), Camera's
+// screen-to-world projection, a ParticleSystem that plays for its duration, and an Animator
+// without clips. Nothing is drawn. Own code.
 using System;
 using System.IO;
 using StbImageWriteSharp;
@@ -10,7 +10,23 @@ namespace UnityEngine
 {
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = Array.Empty<Vector3>();
+        private Vector3[] points = Array.Empty<Vector3>();
+
+        /// <summary>UInt16, the default, holds at most 65535 vertices.</summary>
+        public Rendering.IndexFormat indexFormat { get; set; }
+
+        /// <summary>More vertices than the index format holds are refused with an error, and the old ones kept.</summary>
+        public Vector3[] vertices
+        {
+            get => points;
+            set
+            {
+                if (indexFormat == Rendering.IndexFormat.UInt16 && value.Length > ushort.MaxValue)
+                    Console.Error.WriteLine($"Mesh.vertices: {value.Length} vertices are more than the 16-bit index format holds.");
+                else
+                    points = value;
+            }
+        }
         public int[] triangles { get; set; } = Array.Empty<int>();
         public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
@@ -170,4 +186,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new("Default");
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat { UInt16, UInt32 }
 }

@@ -41,11 +41,11 @@ public class LevelGenerationTests
     }
 
     [Fact]
-    public void AMapWiderThanHighGeneratesWithEverythingInsideIt()
+    public void AMapWiderThanHighAndPast65535VerticesGeneratesWithEverythingInsideIt()
     {
         World.Start("Level");
         MapGenerator map = World.Find<MapGenerator>();
-        World.Set(map, "width", 120);
+        World.Set(map, "width", 240);
         map.Generate();
         Host.Step(2);
 
@@ -54,10 +54,11 @@ public class LevelGenerationTests
         for (int i = 0; i < objects.childCount; i++)
         {
             Vector3 p = objects.GetChild(i).position;
-            Assert.InRange(p.x, -60, 60);
+            Assert.InRange(p.x, -120, 120);
             Assert.InRange(p.z, -50, 50);
         }
         GameObject floor = GameObject.FindGameObjectsWithTag("MeshDisplay").Single(go => go.GetComponent<BoxCollider>() != null);
-        Assert.Equal(new Vector3(12, 1, 10), floor.transform.localScale);
+        Assert.Equal(new Vector3(24, 1, 10), floor.transform.localScale);
+        Assert.InRange(MapMesh().vertices.Length, 65536, int.MaxValue);
     }
 }

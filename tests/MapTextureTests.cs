@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using StbImageSharp;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 public class MapTextureTests
@@ -47,5 +48,11 @@ public class MapTextureTests
         map.autoUpdate = false;
         Host.Inspect(map, changed: true);
         Assert.Same(regenerated, GameObject.FindGameObjectsWithTag("TextureDisplay").Single());
+
+        World.Set(map, "mode", Mode.Mesh);
+        Host.Inspect(map, clicked: "Generate");
+        Transform objects = World.Find<ObjectSpawner>().transform;
+        Assert.Contains(Enumerable.Range(0, objects.childCount), i => objects.GetChild(i).GetComponent<Cannon>() != null);
+        Assert.True(NavMesh.SamplePosition(ObjectSpawner.entryPortalPosition, out _, 1, NavMesh.AllAreas), "in edit mode the nav mesh is built at once");
     }
 }

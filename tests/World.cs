@@ -33,12 +33,12 @@ public static class World
 
     public static PlayerController Player() => Find<PlayerController>();
 
-    /// <summary>The body of a spawned enemy of exactly this kind (the ranged kind derives from the melee one).</summary>
+    /// <summary>The body of a spawned enemy, still idle, of exactly this kind (the ranged kind derives from the melee one).</summary>
     public static EnemyBase Enemy<T>() where T : EnemyBase
     {
         Transform enemies = Find<EnemySpawner>().transform;
         return Enumerable.Range(0, enemies.childCount).Select(i => enemies.GetChild(i).GetComponentInChildren<EnemyBase>())
-            .First(e => e.GetType() == typeof(T));
+            .First(e => e.GetType() == typeof(T) && !e.transform.parent.GetComponent<EnemyParent>().active);
     }
 
     /// <summary>Sends a trigger contact between two objects' colliders, as the physics would report it: only from an enabled collider.</summary>
