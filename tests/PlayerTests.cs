@@ -139,9 +139,10 @@ public class PlayerTests
         Assert.Empty(GameObject.FindGameObjectsWithTag("Projectile"));
         Host.Press("Attack");
         World.Touch(World.Find<Projectile>(), World.Find<MeshCollider>());
-        Host.Step(25);
+        Host.Step();
         Assert.Empty(GameObject.FindGameObjectsWithTag("Projectile"));
 
+        Host.Step(25);
         Host.Press("Pause");
         World.Find<LevelMenu>().GoLobby();
         Host.Step(2);
