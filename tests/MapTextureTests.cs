@@ -10,6 +10,8 @@ public class MapTextureTests
     [Fact]
     public void InEditModeTheInspectorShowsTheMapAsATextureExportsItAndRegeneratesIt()
     {
+        // The editor opens before any level is played; a test before this one may have left a boss level.
+        typeof(LevelManager).GetProperty("CurrentLevel").SetValue(null, 0);
         World.Start("Level", playing: false);
         string data = Path.Combine(Host.persistentDataPath, "Assets");
         Directory.CreateDirectory(Path.Combine(data, "Export"));
@@ -23,7 +25,7 @@ public class MapTextureTests
         GameObject display = GameObject.FindGameObjectsWithTag("TextureDisplay").Single();
         Texture2D texture = display.GetComponent<Renderer>().sharedMaterial.mainTexture;
         Utils.SetRandomSeed(Scenes.LevelSeed);
-        int[,] heights = HeightMapGenerator.GenerateHeightMap(100, 100, LevelManager.IsBossLevel ? 30 : 50, 10, 3, 10, 10);
+        int[,] heights = HeightMapGenerator.GenerateHeightMap(100, 100, 50, 10, 3, 10, 10);
         Color[] colors = { Color.white, Color.black, Color.red };
         ImageResult png = ImageResult.FromMemory(File.ReadAllBytes(Path.Combine(data, "Export", "cave.png")), ColorComponents.RedGreenBlueAlpha);
         Assert.Equal((100, 100), (png.Width, png.Height));
