@@ -33,7 +33,7 @@ public class LevelGenerationTests
         Assert.InRange(Count<Cannon>(objects), 1, 10);
         Assert.Equal(10, World.Find<EnemySpawner>().transform.childCount);
 
-        Assert.Equal(ObjectSpawner.entryPortalPosition, World.Find<PlayerController>().transform.position);
+        Assert.Equal(ObjectSpawner.entryPortalPosition, World.Player().transform.position);
 
         Vector3[] first = mesh.vertices;
         World.Start("Level");

@@ -10,8 +10,6 @@ public class LobbyTests
     private static string StartLobby(string playerData)
         => World.Start("Lobby", folder => File.WriteAllText(Path.Combine(folder, "playerData.json"), playerData));
 
-    private static Collider PlayerCollider() => World.Find<PlayerController>().GetComponent<Collider>();
-
     private static string Text(Component owner, string field) => World.Field<TextMeshProUGUI>(owner, field).text;
 
     [Fact]
@@ -23,7 +21,7 @@ public class LobbyTests
         CoinCounter counter = World.Find<CoinCounter>();
         Assert.Equal("100", Text(counter, "counterText"));
 
-        shop.gameObject.SendMessage("OnTriggerEnter", PlayerCollider());
+        World.Touch(shop, World.Player());
         Assert.True(panel.activeSelf);
         ShopMenu menu = panel.GetComponent<ShopMenu>();
         Assert.Equal("1.0", Text(menu, "damageText"));
@@ -38,7 +36,7 @@ public class LobbyTests
         Assert.Equal("12", Text(menu, "healthPriceText"));
         Assert.Equal("79", Text(counter, "counterText"));
 
-        shop.gameObject.SendMessage("OnTriggerExit", PlayerCollider());
+        World.Touch(shop, World.Player(), "OnTriggerExit");
         Assert.False(panel.activeSelf);
     }
 
@@ -53,7 +51,7 @@ public class LobbyTests
         Assert.Equal((15, 100f, 2f), (data.points, data.health, data.priceMultiplier));
 
         Shop shop = World.Find<Shop>();
-        shop.gameObject.SendMessage("OnTriggerEnter", PlayerCollider());
+        World.Touch(shop, World.Player());
         ShopMenu menu = World.Find<ShopMenu>();
         Assert.False(World.Field<TextMeshProUGUI>(menu, "movementPriceText").transform.parent.gameObject.activeSelf);
         Assert.False(World.Field<GameObject>(menu, "movementButton").activeSelf);
@@ -67,7 +65,7 @@ public class LobbyTests
     public void TheLobbyPausesRefusesAFlipAndItsCaveLeadsToTheLevel()
     {
         StartLobby("{\"points\":0,\"damage\":1,\"attack\":1,\"movement\":100,\"jump\":100,\"levitation\":100,\"health\":100,\"mana\":100,\"priceMultiplier\":1}");
-        PlayerController player = World.Find<PlayerController>();
+        PlayerController player = World.Player();
         Host.Step(5);
         Host.Press("Perspective");
         Assert.False(FlipManager.flipped);
@@ -79,7 +77,7 @@ public class LobbyTests
         pauseMenu.GetComponent<LobbyMenu>().Resume();
         Assert.Equal((1f, false), (Time.timeScale, pauseMenu.activeSelf));
 
-        World.Find<Cave>().gameObject.SendMessage("OnTriggerEnter", PlayerCollider());
+        World.Touch(World.Find<Cave>(), World.Player());
         Host.Step(2);
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
         Host.Press("Perspective");
