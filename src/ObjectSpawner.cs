@@ -130,11 +130,11 @@ public class ObjectSpawner : MonoBehaviour
             get
             {
                 int sum = 0;
-                for (int x = 0; x < grid.Nodes.GetLength(0); x++)
+                for (int x = 0; x < Nodes.GetLength(0); x++)
                 {
-                    for (int y = 0; y < grid.Nodes.GetLength(1); y++)
+                    for (int y = 0; y < Nodes.GetLength(1); y++)
                     {
-                        sum += grid.Nodes[x, y];
+                        sum += Nodes[x, y];
                     }
                 }
                 return sum;
@@ -243,19 +243,19 @@ public class ObjectSpawner : MonoBehaviour
         {
             int r = Utils.RandomInt(0, Sum);
             int current = 0;
-            for (int y = 0; y < Nodes.GetLength(0); y++)
+            for (int x = 0; x < Nodes.GetLength(0); x++)
             {
-                for (int x = 0; x < Nodes.GetLength(1); x++)
+                for (int y = 0; y < Nodes.GetLength(1); y++)
                 {
-                    current += Nodes[y, x];
+                    current += Nodes[x, y];
                     if (current > r)
                     {
                         if (recalculate)
                         {
-                            grid.FillAround(y, x, around);
-                            grid.RecalculateAround(y, x, around + 2);
+                            FillAround(x, y, around);
+                            RecalculateAround(x, y, around + 2);
                         }
-                        return new Vector3(y - Nodes.GetLength(0) / 2f, 0, x - Nodes.GetLength(1) / 2f);
+                        return new Vector3(x - Nodes.GetLength(0) / 2f, 0, y - Nodes.GetLength(1) / 2f);
                     }
                 }
             }
@@ -272,46 +272,46 @@ public class ObjectSpawner : MonoBehaviour
                 throw new System.Exception("Something went wrong when getting position from grid.");
 
             int top = 0;
-            for (int x = 0; x < Nodes.GetLength(1) - space; x++)
+            for (int y = 0; y < Nodes.GetLength(1) - space; y++)
             {
-                for (int y = 0; y < Nodes.GetLength(0); y++)
+                for (int x = 0; x < Nodes.GetLength(0); x++)
                 {
-                    if (Nodes[y, x + space] == 0) continue;
-                    top += Nodes[y, x];
+                    if (Nodes[x, y + space] == 0) continue;
+                    top += Nodes[x, y];
                 }
             }
             int bottom = 0;
-            for (int x = space; x < Nodes.GetLength(1); x++)
+            for (int y = space; y < Nodes.GetLength(1); y++)
             {
-                for (int y = 0; y < Nodes.GetLength(0); y++)
+                for (int x = 0; x < Nodes.GetLength(0); x++)
                 {
-                    if (Nodes[y, x - space] == 0) continue;
-                    bottom += Nodes[y, x];
+                    if (Nodes[x, y - space] == 0) continue;
+                    bottom += Nodes[x, y];
                 }
             }
             int r0 = Utils.RandomInt(0, top);
             int r1 = Utils.RandomInt(0, bottom);
             int current = 0;
-            for (int x = 0; x < Nodes.GetLength(1) - space; x++)
+            for (int y = 0; y < Nodes.GetLength(1) - space; y++)
             {
-                for (int y = 0; y < Nodes.GetLength(0); y++)
+                for (int x = 0; x < Nodes.GetLength(0); x++)
                 {
-                    if (Nodes[y, x] == 0) continue;
-                    if (Nodes[y, x + space] == 0) continue;
+                    if (Nodes[x, y] == 0) continue;
+                    if (Nodes[x, y + space] == 0) continue;
 
-                    current += Nodes[y, x];
-                    current += Nodes[y, x + space];
+                    current += Nodes[x, y];
+                    current += Nodes[x, y + space];
                     // The target is r0 + r1 and is compared with the running sum of both cells'
                     // weights; top and bottom count only these free pairs, so the walk reaches it.
                     if (current >= r0 + r1)
                     {
-                        grid.FillAround(y, x, around1);
-                        grid.RecalculateAround(y, x, around1 + 2);
-                        grid.FillAround(y, x + space, around2);
-                        grid.RecalculateAround(y, x + space, around2 + 2);
+                        FillAround(x, y, around1);
+                        RecalculateAround(x, y, around1 + 2);
+                        FillAround(x, y + space, around2);
+                        RecalculateAround(x, y + space, around2 + 2);
                         return new Vector3[] {
-                            new Vector3(y - Nodes.GetLength(0) / 2f, 0, x - Nodes.GetLength(1) / 2f),
-                            new Vector3(y - Nodes.GetLength(0) / 2f, 0, x + space - Nodes.GetLength(1) / 2f),
+                            new Vector3(x - Nodes.GetLength(0) / 2f, 0, y - Nodes.GetLength(1) / 2f),
+                            new Vector3(x - Nodes.GetLength(0) / 2f, 0, y + space - Nodes.GetLength(1) / 2f),
                         };
                     }
                 }
