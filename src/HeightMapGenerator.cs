@@ -28,16 +28,16 @@ public static class HeightMapGenerator
     {
         int[,] result = new int[width, height];
 
-        for (int row = 0; row < width; row++)
+        for (int x = 0; x < width; x++)
         {
-            for (int col = 0; col < height; col++)
+            for (int y = 0; y < height; y++)
             {
                 // Every cell within border of an edge is always wall, and Smooth never changes
                 // those cells.
-                if (row < border || row >= width - border || col < border || col >= height - border)
-                    result[row, col] = 1; //outside of map = wall
+                if (x < border || x >= width - border || y < border || y >= height - border)
+                    result[x, y] = 1; //outside of map = wall
                 else
-                    result[row, col] = Utils.RandomInt(0, 100) < fill ? 1 : 0;
+                    result[x, y] = Utils.RandomInt(0, 100) < fill ? 1 : 0;
             }
         }
 
@@ -46,23 +46,23 @@ public static class HeightMapGenerator
 
     private static void Smooth(ref int[,] map, int border)
     {
-        for (int col = border; col < map.GetLength(0) - border; col++)
+        for (int x = border; x < map.GetLength(0) - border; x++)
         {
-            for (int row = border; row < map.GetLength(1) - border; row++)
+            for (int y = border; y < map.GetLength(1) - border; y++)
             {
-                var neighbours = GetNeightbours(col, row, map);
+                var neighbours = GetNeighbours(x, y, map);
 
                 // A cell with exactly 4 wall neighbours keeps its current value.
                 if (neighbours > 4)
-                    map[col, row] = 1;
+                    map[x, y] = 1;
                 else if (neighbours < 4)
-                    map[col, row] = 0;
+                    map[x, y] = 0;
             }
         }
     }
     
     
-    private static int GetNeightbours(int posX, int posY, int[,] map)
+    private static int GetNeighbours(int posX, int posY, int[,] map)
     {
         int width = map.GetLength(0);
         int height = map.GetLength(1);
@@ -247,7 +247,7 @@ public static class HeightMapGenerator
                     if (visited[x, y]) continue;
                     if (x < border || x >= width - border || y < border || y >= height - border) continue;
                     // Diagonal neighbours are skipped, so regions are 4-connected.
-                    if (MathF.Abs(x - tile.x) == MathF.Abs(y - tile.y)) continue;
+                    if (Math.Abs(x - tile.x) == Math.Abs(y - tile.y)) continue;
 
                     queue.Enqueue(new Tile(type, x, y));
                     visited[x, y] = true;
