@@ -72,8 +72,7 @@ public class BlackKnight : MonoBehaviour
                     return;
 
                 Vector3 explosionPosition = basePosition + Utils.RandomFloat(-5f, 5f) * right;
-                GameObject prefab = knight.explosionPrefab;
-                GameObject explosion = Instantiate(prefab, explosionPosition, Quaternion.identity);
+                GameObject explosion = Instantiate(knight.explosionPrefab, explosionPosition, Quaternion.identity);
                 explosion.GetComponent<Explosion>().damage = attackDamage;
 
                 basePosition += 0.5f * forward;
@@ -200,14 +199,14 @@ public class BlackKnight : MonoBehaviour
             Vector3 toPlayerVector = player.position - transform.position;
             float distanceToPlayer = toPlayerVector.magnitude;
 
-            List<Attack> seleted_attacks = attacksContainer.GetPossible(distanceToPlayer);
+            List<Attack> selectedAttacks = attacksContainer.GetPossible(distanceToPlayer);
 
-            if (seleted_attacks.Count > 0)
+            if (selectedAttacks.Count > 0)
             {
                 state = State.Attacking;
                 agent.isStopped = true;
-                int index = Utils.RandomInt(0, seleted_attacks.Count);
-                seleted_attacks[index].StartAttack(this);
+                int index = Utils.RandomInt(0, selectedAttacks.Count);
+                selectedAttacks[index].StartAttack(this);
             }
         }
     }

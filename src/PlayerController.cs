@@ -73,7 +73,7 @@ public class PlayerController : MonoBehaviour
         gravity = GetComponent<Gravity>();
         dataManager = DataManager.Instance;
         // Mana starts full; the stored value is the maximum, not the current amount.
-        mana = (float)dataManager.PlayerData.mana;
+        mana = dataManager.PlayerData.mana;
 
         // Input only arms the buffer; the jump itself runs in FixedUpdate so it stays in step with
         // physics.
@@ -206,9 +206,9 @@ public class PlayerController : MonoBehaviour
     {
         Camera camera = FindObjectOfType<Camera>();
         Vector2 mousePos = mousePosition.ReadValue<Vector2>();
-        Vector3 mouseWoldPos = camera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, camera.nearClipPlane));
+        Vector3 mouseWorldPos = camera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, camera.nearClipPlane));
 
-        if (Physics.Raycast(new Ray(camera.transform.position, Utils.Direction(camera.transform.position, mouseWoldPos)), out var hit, Mathf.Infinity, floorMask))
+        if (Physics.Raycast(new Ray(camera.transform.position, Utils.Direction(camera.transform.position, mouseWorldPos)), out var hit, Mathf.Infinity, floorMask))
         {
             return Utils.Direction(start, hit.point);
         }
