@@ -20,8 +20,8 @@ public class CameraManager : MonoBehaviour
 
     void Start()
     {
-        camera1.gameObject.SetActive(true);
-        camera2.gameObject.SetActive(false);
+        camera1.SetActive(true);
+        camera2.SetActive(false);
     }
 
     /// <summary>
@@ -30,8 +30,8 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     public void ChangePerspective()
     {
-        bool perspective = FlipManager.flipped;
-        camera1.gameObject.SetActive(!perspective);
-        camera2.gameObject.SetActive(perspective);
+        bool flipped = FlipManager.flipped;
+        camera1.SetActive(!flipped);
+        camera2.SetActive(flipped);
     }
 }

@@ -47,7 +47,7 @@ public class EnemyParent : MonoBehaviour
     /// </summary>
     private void Flip()
     {
-        bool perspective = FlipManager.flipped;
+        bool flipped = FlipManager.flipped;
         if (dead)
         {
             Destroy(gameObject);
@@ -56,7 +56,7 @@ public class EnemyParent : MonoBehaviour
 
         Vector3 burstPosition;
 
-        if (perspective) //perspective switched to flipped
+        if (flipped) //perspective switched to flipped
         {
             normalChild.SetActive(false);
             flippedChild.SetActive(true);

@@ -28,13 +28,13 @@ public class EnemySpawner : MonoBehaviour
     {
         if (LevelManager.IsBossLevel)
         {
-            GameObject boss = Instantiate(bossPrefab, ObjectSpawner.grid.GetRandomPosition(around, true), Quaternion.identity, transform);
+            Instantiate(bossPrefab, ObjectSpawner.grid.GetRandomPosition(around, true), Quaternion.identity, transform);
             // Below Hard difficulty a boss level spawns only the boss.
             if (DataManager.Instance.PlayerOptions.difficulty < Difficulty.hard)
                 return;
         }
         
-        Debug.Log("Spawning " + numOfEnemies.ToString() + " enemies + " + MapGenerator.enemyCount.ToString() + " from last level.");
+        Debug.Log("Spawning " + numOfEnemies + " enemies + " + MapGenerator.enemyCount + " from last level.");
 
         for (int i = 0; i < numOfEnemies + MapGenerator.enemyCount; i++)
         {
