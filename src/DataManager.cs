@@ -226,9 +226,9 @@ public class DataManager : MonoBehaviour
 
     public static void SetDifficulty(Difficulty difficulty)
     {
-        // Only values 0 to 3 are accepted, so casting an int into Difficulty cannot store an
-        // unknown value.
-        if ((int)difficulty < 0 || (int)difficulty > 3)
+        // Only values peaceful to hard are accepted, so casting an int into Difficulty cannot store
+        // an unknown value.
+        if (difficulty < Difficulty.peaceful || difficulty > Difficulty.hard)
         {
             Debug.Log("Trying to set unrecognized difficulty.");
             return;
