@@ -37,7 +37,7 @@ public class BlackKnight : MonoBehaviour
         {
             _ = Cooldown();
 
-            knight.animator.SetTrigger("Attack" + index.ToString());
+            knight.animator.SetTrigger("Attack" + index);
             // Attack index 2 is the explosion line; the others rely on their collider being
             // switched on.
             if (index == 2)
