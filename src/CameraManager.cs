@@ -30,8 +30,7 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     public void ChangePerspective()
     {
-        bool flipped = FlipManager.flipped;
-        camera1.SetActive(!flipped);
-        camera2.SetActive(flipped);
+        camera1.SetActive(!FlipManager.flipped);
+        camera2.SetActive(FlipManager.flipped);
     }
 }

@@ -47,7 +47,6 @@ public class EnemyParent : MonoBehaviour
     /// </summary>
     private void Flip()
     {
-        bool flipped = FlipManager.flipped;
         if (dead)
         {
             Destroy(gameObject);
@@ -56,7 +55,7 @@ public class EnemyParent : MonoBehaviour
 
         Vector3 burstPosition;
 
-        if (flipped) //perspective switched to flipped
+        if (FlipManager.flipped) //perspective switched to flipped
         {
             normalChild.SetActive(false);
             flippedChild.SetActive(true);
